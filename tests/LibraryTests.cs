@@ -22,6 +22,11 @@ namespace tests
             // The UTF-16 count stays little-endian in a big-endian stream.
             Assert.Equal(new byte[] { 0x03, 0x00, 0x61, 0x00, 0x62, 0x00, 0x2D, 0x4E }, Written(true, EncodingEx.unicode, "ab中"));
 
+            string file = Path.GetTempFileName();
+            DataOutputStream dos = new DataOutputStream(file, true);
+            dos.WriteString("中ab");
+            dos.Close();
+            Assert.Equal(new byte[] { 0xD6, 0xD0, 0x61, 0x62, 0x00 }, File.ReadAllBytes(file));
         }
 
         [Theory]

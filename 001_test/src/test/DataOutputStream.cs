@@ -193,9 +193,7 @@ namespace test
         /// <param name="str"></param>
         private void WriteString_GB2312(string str)
         {
-            // Encoding.Default is the system ANSI code page, so the bytes are gb2312 only on a
-            // machine set to that code page.
-            byte[] temp = Encoding.Default.GetBytes(str);
+            byte[] temp = Encoding.GetEncoding("gb2312").GetBytes(str);
 
             // The extra zero byte at the end is the terminator that readers use to find where the
             // string stops.

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using test;
 using Xunit;
 
@@ -43,7 +44,7 @@ namespace tests
             dos.WriteShort(0x1234);
             dos.WriteInt(-123456789);
             dos.Close();
-            Assert.Equal(head, new BinaryReader(new MemoryStream(File.ReadAllBytes(file))).ReadBytes(8));
+            Assert.Equal(head, File.ReadAllBytes(file).Take(8));
 
             DataInputStream dis = new DataInputStream(file, isBigEndian);
             Assert.Equal(200, dis.ReadByte());

@@ -73,6 +73,9 @@ namespace libgdxHandler {
                 // the rest of the canvas stays blank.
                 g.DrawImage(bmp, 0, 0, bmp.Width, bmp.Height);
                 imgPow.Save(dstPath + "/" + f.Name);
+                g.Dispose();
+                imgPow.Dispose();
+                bmp.Dispose();
 
             }
         MessageBox.Show("2^N ok!");

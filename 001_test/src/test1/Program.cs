@@ -111,9 +111,9 @@ namespace test1
             {
                 int name;
                 int.TryParse(fi.Name.Substring(0, 4), out name);
-                // Only files whose names start with a number from 1000 to 1999 are moved. Others
-                // stay in the folder and are left out of the map.
-                if ((name / 1000) == 1) 
+                // Files whose names already start with a number from 1000 to 1999 stay in the
+                // folder and are left out of the map. Others are moved under the next number.
+                if ((name / 1000) != 1) 
                 {
                     dataHash.Add(Path.GetFileNameWithoutExtension(fi.FullName), (1000 + sDiCnt).ToString());
                     string path = Path.GetFullPath(srcPath) + "\\" + (1000 + sDiCnt).ToString() + ".png";

@@ -41,12 +41,13 @@ namespace tests
             string dir = NewFolder();
             Directory.CreateDirectory(Path.Combine(dir, "bin"));
             Directory.CreateDirectory(Path.Combine(dir, "bin1"));
+            string hashName = "fa47a389227d0f26f3210df7dbc33116";
             File.WriteAllText(Path.Combine(dir, "bin", "1000.png"), "A");
             File.WriteAllText(Path.Combine(dir, "bin", "1001.png"), "B");
             File.WriteAllText(Path.Combine(dir, "bin", "icon.png"), "C");
             File.WriteAllText(Path.Combine(dir, "bin1", "copy.png"), "B");
             File.WriteAllText(Path.Combine(dir, "bin1", "1500.png"), "D");
-            File.WriteAllText(Path.Combine(dir, "bin1", "fa47a389227d0f26f3210df7dbc33116.png"), "E");
+            File.WriteAllText(Path.Combine(dir, "bin1", hashName + ".png"), "E");
 
             Process p = Start("test1.exe", dir);
             string output = p.StandardOutput.ReadToEnd();
@@ -54,15 +55,15 @@ namespace tests
 
             Assert.Equal(0, p.ExitCode);
             Assert.Contains("copy ->1001", output);
-            Assert.Contains("fa47a389227d0f26f3210df7dbc33116 ->1002", output);
+            Assert.Contains(hashName + " ->1002", output);
             Assert.False(File.Exists(Path.Combine(dir, "bin1", "copy.png")));
-            Assert.False(File.Exists(Path.Combine(dir, "bin1", "fa47a389227d0f26f3210df7dbc33116.png")));
+            Assert.False(File.Exists(Path.Combine(dir, "bin1", hashName + ".png")));
             Assert.Equal("E", File.ReadAllText(Path.Combine(dir, "bin", "1002.png")));
             Assert.True(File.Exists(Path.Combine(dir, "bin1", "1500.png")));
             Assert.False(File.Exists(Path.Combine(dir, "bin", "MapString2.bin")));
             byte[] count = { 0, 0, 0, 2 };
             byte[] copy = Utf("copy").Concat(Utf("1001")).ToArray();
-            byte[] moved = Utf("fa47a389227d0f26f3210df7dbc33116").Concat(Utf("1002")).ToArray();
+            byte[] moved = Utf(hashName).Concat(Utf("1002")).ToArray();
             byte[] map = File.ReadAllBytes(Path.Combine(dir, "bin", "MapString1.bin"));
             // The pairs come in the Hashtable's own order.
             Assert.Contains(map, new[] { count.Concat(copy).Concat(moved).ToArray(), count.Concat(moved).Concat(copy).ToArray() });

@@ -102,15 +102,14 @@ namespace test
             
             if (m_IsBigEndian)
             {
-                int k1 = iRead & 0xff;
-                int l1 = (iRead >> 8) & 0xff;
-                int i2 = (iRead >> 16) & 0xff;
-                int j2 = (iRead >> 24) & 0xff;
+                int byte0 = iRead & 0xff;
+                int byte1 = (iRead >> 8) & 0xff;
+                int byte2 = (iRead >> 16) & 0xff;
+                int byte3 = (iRead >> 24) & 0xff;
                  
                 // Reverses all four bytes; the top byte is masked before shifting, so a negative
                 // value round-trips correctly.
-                int int32 = (k1 << 24) + (l1 << 16) + (i2 << 8) + j2;
-                return int32;
+                return (byte0 << 24) + (byte1 << 16) + (byte2 << 8) + byte3;
             }
             else
             {

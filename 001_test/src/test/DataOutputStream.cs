@@ -141,12 +141,11 @@ namespace test
         {
             if (isBigEndian)
             {
-                int temp1 = value & 0xFF;
-                int temp2 = (value >> 8) & 0xFF;
-                int temp3 = (value >> 16) & 0xFF;
-                int temp4 = (value >> 24) & 0xFF;
-                int temp5 = (temp1 << 24) + (temp2 << 16) + (temp3 << 8) + temp4;
-                bw.Write(temp5);
+                int byte0 = value & 0xFF;
+                int byte1 = (value >> 8) & 0xFF;
+                int byte2 = (value >> 16) & 0xFF;
+                int byte3 = (value >> 24) & 0xFF;
+                bw.Write((byte0 << 24) + (byte1 << 16) + (byte2 << 8) + byte3);
             }
             else
             {

@@ -34,8 +34,8 @@ namespace libgdxHandler {
                 Bitmap bmp = new Bitmap(f.FullName);
                 int w = bmp.Width;
                 int h = bmp.Height;
-                bool anyw = false;
-                bool anyh = false;
+                bool isWidthPow2 = false;
+                bool isHeightPow2 = false;
 
                 //横幅2の累乗
                 for(int i = 0; i < 20; i++) {
@@ -43,7 +43,7 @@ namespace libgdxHandler {
                     // 300 becomes 512 and width 256 stays 256. Wider images keep their own width.
                     if(bmp.Width <= (Math.Pow(2, i))) {
                         if(bmp.Width == (Math.Pow(2, i))) {
-                            anyw = true;
+                            isWidthPow2 = true;
                         }
                         w = (int)Math.Pow(2, i);
                         break;
@@ -57,7 +57,7 @@ namespace libgdxHandler {
                     // Same rule for height, e.g. height 100 becomes 128.
                     if(bmp.Height <= (Math.Pow(2, i))) {
                         if(bmp.Height == (Math.Pow(2, i))) {
-                            anyh = true;
+                            isHeightPow2 = true;
                         }
                         h = (int)Math.Pow(2, i);
                         break;

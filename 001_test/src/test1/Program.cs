@@ -144,7 +144,7 @@ namespace test1
                 dos.WriteString((string)dictionaryEntry.Key);
                 dos.WriteString((string)dictionaryEntry.Value);
 
-                str.Append((string)dictionaryEntry.Key + @" ->" + (String)dictionaryEntry.Value + " \r\n");
+                str.Append(dictionaryEntry.Key + @" ->" + dictionaryEntry.Value + " \r\n");
             }
 
             dos.Close();
